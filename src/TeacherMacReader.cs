@@ -70,4 +70,37 @@ internal static class TeacherMacReader
     /// </summary>
     [DllImport("iphlpapi.dll", EntryPoint = "FreeMibTable", ExactSpelling = true)]
     private static extern void FreeMibTable(IntPtr table);
+
+    /// <summary>
+    /// Gives the first physical adapter's MAC, such as 00-1A-2B-3C-4D-5E, or null.
+    /// </summary>
+    public static unsafe string Read()
+    {
+        uint result = GetIfTable2Ex(NormalWithoutStatistics, out IntPtr table);
+        if (result == ErrorNotSupported || result == ErrorInvalidParameter)
+        {
+            result = GetIfTable2(out table);
+        }
+        if (result != 0)
+        {
+            return null;
+        }
+        try
+        {
+            InterfaceTable* header = (InterfaceTable*)table;
+            for (InterfaceRow* row = &header->FirstRow; row < &header->FirstRow + header->Count; row++)
+            {
+                if ((row->Flags & (HardwareInterface | FilterInterface | EndpointInterface)) == HardwareInterface
+                    && row->Type != SoftwareLoopback && row->Type != Tunnel && row->OperStatus != InterfaceNotPresent)
+                {
+                    return BitConverter.ToString(new Span<byte>(row->PermanentAddress, (int)row->AddressLength).ToArray());
+                }
+            }
+            return null;
+        }
+        finally
+        {
+            FreeMibTable(table);
+        }
+    }
 }
